@@ -9,6 +9,10 @@ public static class Constants {
 
 	public const string PURCHASE_REMOVE_ADS_KEY = "removeads";
 
+	public static class PrefKeys {
+		public const string LastIntersShowedTimeKey = "LastIntersShowedTime";
+	}
+
 	/// <summary>
 	/// Parameter names read from Firebase Remote Config. Renaming any string breaks the lookup of
 	/// values already published under the old name.

@@ -98,9 +98,8 @@ public class Factory : MonoBehaviour {
 	}
 
 	private void OpenFactory(bool isAnimating = false) {
-		// This assigns rather than takes a maximum, so opening a lower floor after a higher one
-		// would lower the stored value.
-		IDUserDataManager.Instance.UnlockedFactories = this.FloorNumber;
+		// Takes the maximum, so opening a lower floor after a higher one keeps the stored value.
+		IDUserDataManager.Instance.UnlockedFactories = Mathf.Max(IDUserDataManager.Instance.UnlockedFactories, this.FloorNumber);
 		if (!isAnimating) {
 			this.shutterAnimation.FinalizeAnimation();
 		}

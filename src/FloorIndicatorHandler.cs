@@ -94,7 +94,7 @@ public class FloorIndicatorHandler : RGMonoBehaviour
     private void FloorChange(int index)
     {
         FactoryManager.Instance.SetFloor(index);
-        activeFloorIndicator.ChangeAnimState((int)FloorIndicatorState.Idle);
+        activeFloorIndicator.ChangeAnimState((int)FloorIndicatorState.Inactive);
         activeFloorIndicator = floorIndicators.ElementAt(index);
         activeFloorIndicator.ChangeAnimState((int)FloorIndicatorState.Active);
     }
@@ -111,7 +111,7 @@ public class FloorIndicatorHandler : RGMonoBehaviour
         if (LevelManager.Instance.CurrentLevel >= floorLockLevels.ElementAt(FloorNotificationCount - 1))
         {
             var indicator = floorIndicators.ElementAt(FloorNotificationCount);
-            indicator.ChangeAnimState((int)FloorIndicatorState.UnlockAvailable);
+            indicator.ChangeAnimState((int)FloorIndicatorState.Notify);
             indicator.ScaleUpDown();
             // Persisted so each floor's unlock notice shows only once across sessions.
             FloorNotificationCount += 1;

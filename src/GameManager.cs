@@ -114,14 +114,8 @@ public class GameManager : MonoSingleton<GameManager>
     {
         switch (type)
         {
-            case MachineUpgradeTypes.Size:
+            case MachineUpgradeTypes.MachineSize:
                 FactoryManager.Instance.ActiveFactory.UpgradeMachineSize();
-                break;
-            case MachineUpgradeTypes.Cost:
-                break;
-            case MachineUpgradeTypes.Speed:
-                break;
-            case MachineUpgradeTypes.Value:
                 break;
             default:
                 break;

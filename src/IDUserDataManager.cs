@@ -280,7 +280,7 @@ public class IDUserDataManager : RGUserDataManager
         {
             double nextLevelExp = LevelManager.Instance.TotalLevelExp + LevelManager.Instance.GetRequiredLevelExp(LevelManager.Instance.CurrentLevel);
 
-            if (userExp + value > nextLevelExp) UserExp = nextLevelExp;
+            if (UserExp + value > nextLevelExp) UserExp = nextLevelExp;
             else UserExp += value;
         }
     }

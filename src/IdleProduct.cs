@@ -97,7 +97,7 @@ public class IdleProduct : PoolableObject
         float horizontalMultiplier = 1;
         float yScale = 1;
 
-        if (ProductDetail.CrushType == ProductCrushType.Crushable)
+        if (ProductDetail.CrushType == ProductCrushType.Regular)
         {
             // The height tracks the gap between the press and the line, capped at 1. For example,
             // a press 0.4 above LinePos gives a y scale of 0.4.

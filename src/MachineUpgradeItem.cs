@@ -98,6 +98,7 @@ public class MachineUpgradeItem : MarketItem
     {
         state = DetermineState();
         animator.SetInteger("State", (int)state);
+        buttonHold.GetComponent<Button>().interactable = state == MachineUpgradeState.Available;
     }
 
     public MachineUpgradeState DetermineState()

@@ -96,8 +96,10 @@ public class PopupSettings : PopupBase
 
     public void OnRubyInstagramButtonTap()
     {
-        // The flag is set before the page opens, so the button shows as inactive on the next Init
-        // even if the app is left now.
+        if (IDUserDataManager.Instance.IsRubyInstagramTapped) return;
+
+        // Pays once: the flag is set before the page opens, so the button shows as inactive on the
+        // next Init even if the app is left now.
         IDUserDataManager.Instance.IsRubyInstagramTapped = true;
 
         Application.OpenURL("instagram://user?username=examplestudio");
@@ -107,6 +109,8 @@ public class PopupSettings : PopupBase
 
     public void OnZENTETRAInstagramButtonTap()
     {
+        if (IDUserDataManager.Instance.IsZENTETRAInstagramTapped) return;
+
         IDUserDataManager.Instance.IsZENTETRAInstagramTapped = true;
 
         Application.OpenURL("instagram://user?username=examplepublisher");

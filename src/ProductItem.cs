@@ -263,6 +263,7 @@ public class ProductItem : MarketItem
     {
         state = DetermineState();
         animator.SetInteger("State", (int)state);
+        buttonHold.GetComponent<Button>().interactable = state == ProductMarketState.Available || state == ProductMarketState.Unlocked;
     }
 
     /// <summary>
@@ -339,8 +340,8 @@ public class ProductItem : MarketItem
     }
 
     /// <summary>
-    /// Everything except Available is sent as a purchase, so the owner must only act on purchase
-    /// when the product is unbought. The lock state is recomputed after the level change.
+    /// Available is sent as an upgrade and Unlocked as a purchase; other states do nothing. The
+    /// lock state is recomputed after the level change.
     /// </summary>
     void OnHoldTap(bool isFirstTap)
     {
@@ -352,7 +353,7 @@ public class ProductItem : MarketItem
                 OnUpgrade.Invoke(this);
             }
         }
-        else
+        else if (state == ProductMarketState.Unlocked)
         {
             if(OnPurchase != null)
             {
