@@ -340,8 +340,8 @@ public class ProductItem : MarketItem
     }
 
     /// <summary>
-    /// Available is sent as an upgrade and Unlocked as a purchase; other states do nothing. The
-    /// lock state is recomputed after the level change.
+    /// Everything except Available is sent as a purchase, so the owner must only act on purchase
+    /// when the product is unbought. The lock state is recomputed after the level change.
     /// </summary>
     void OnHoldTap(bool isFirstTap)
     {
@@ -353,7 +353,7 @@ public class ProductItem : MarketItem
                 OnUpgrade.Invoke(this);
             }
         }
-        else if (state == ProductMarketState.Unlocked)
+        else
         {
             if(OnPurchase != null)
             {
