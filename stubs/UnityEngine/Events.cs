@@ -9,10 +9,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
-
-    public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
 
     /// <summary>Listeners wired in the scene (a target object and a method, optionally a fixed argument); Instantiate copies them.</summary>
     [Serializable]
@@ -28,11 +24,6 @@ namespace UnityEngine.Events
 
         internal List<PersistentCall> m_Persistent = new List<PersistentCall>();
         internal List<Delegate> m_Runtime = new List<Delegate>();
-
-        public int GetPersistentEventCount() => m_Persistent.Count;
-        public Object GetPersistentTarget(int index) => m_Persistent[index].Target;
-        public string GetPersistentMethodName(int index) => m_Persistent[index].Call.Method.Name;
-        public void RemoveAllListeners() => m_Runtime.Clear();
 
         internal void AddPersistent(Delegate call, bool hasArgument, object argument)
         {
@@ -102,22 +93,6 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0> call) => m_Runtime.Remove(call);
         public void Invoke(T0 arg0) => InvokeAll(new object[] { arg0 });
     }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => m_Runtime.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => m_Runtime.Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) => InvokeAll(new object[] { arg0, arg1 });
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => m_Runtime.Add(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => m_Runtime.Remove(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) => InvokeAll(new object[] { arg0, arg1, arg2 });
-    }
 }
 
 namespace UnityEditor.Events
@@ -132,15 +107,6 @@ namespace UnityEditor.Events
     {
         public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.AddPersistent(call, false, null);
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistent(call, false, null);
-        public static void AddPersistentListener<T0, T1>(UnityEvent<T0, T1> unityEvent, UnityAction<T0, T1> call) => unityEvent.AddPersistent(call, false, null);
-        /// <summary>A persistent call with no argument on any event (the event's arguments are ignored).</summary>
-        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) => unityEvent.AddPersistent(call, false, null);
-        public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) => unityEvent.AddPersistent(call, true, argument);
-        public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) => unityEvent.AddPersistent(call, true, argument);
         public static void AddFloatPersistentListener(UnityEventBase unityEvent, UnityAction<float> call, float argument) => unityEvent.AddPersistent(call, true, argument);
-        public static void AddStringPersistentListener(UnityEventBase unityEvent, UnityAction<string> call, string argument) => unityEvent.AddPersistent(call, true, argument);
-        public static void AddObjectPersistentListener<T>(UnityEventBase unityEvent, UnityAction<T> call, T argument) where T : UnityEngine.Object =>
-            unityEvent.AddPersistent(call, true, argument);
-        public static void RemovePersistentListener(UnityEventBase unityEvent, int index) => unityEvent.m_Persistent.RemoveAt(index);
     }
 }

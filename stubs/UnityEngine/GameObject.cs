@@ -5,16 +5,12 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true;
-        internal bool m_DontDestroyOnLoad;
         private string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] components)
         {
@@ -73,13 +69,7 @@ namespace UnityEngine
                 return transform as RectTransform ?? Engine.ReplaceWithRectTransform(this);
             if (componentType == typeof(Transform)) return transform;
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
-            if (componentType.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(componentType) != null)
-            {
-                Debug.LogWarning($"Can't add component '{componentType.Name}' to {name} because it already has one and it disallows multiple.");
-                return null;
-            }
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = Engine.AttachComponent(this, componentType);
             Engine.ComponentAdded(c);
             return c;
@@ -91,7 +81,6 @@ namespace UnityEngine
             foreach (var c in m_Components) if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -103,32 +92,18 @@ namespace UnityEngine
             results.Clear();
             foreach (var c in m_Components) if (c is T t) results.Add(t);
         }
-        public Component[] GetComponents(Type type) => m_Components.FindAll(type.IsInstanceOfType).ToArray();
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
             Collect(transform, includeInactive, list, true);
             return list.Count > 0 ? list[0] : default;
         }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            Collect(transform, includeInactive, list, false);
-            return list.Find(type.IsInstanceOfType);
-        }
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
             Collect(transform, includeInactive, list, false);
             return list.ToArray();
-        }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            Collect(transform, includeInactive, results, false);
         }
         private static void Collect<T>(Transform t, bool includeInactive, List<T> into, bool firstOnly)
         {
@@ -142,7 +117,6 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive)
         {
             for (var t = transform; t != null; t = t.m_Parent)
@@ -153,41 +127,13 @@ namespace UnityEngine
             }
             return default;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (var t = transform; t != null; t = t.m_Parent)
-                if (includeInactive || t.m_GameObject.activeInHierarchy)
-                    foreach (var c in t.m_GameObject.m_Components) if (c is T x) list.Add(x);
-            return list.ToArray();
-        }
 
         // ---- messages ----
         /// <summary>Calls the method of that name (any access, 0 or 1 parameter) on every MonoBehaviour of this object.</summary>
         public void SendMessage(string methodName) => Engine.SendMessage(this, methodName, null, false);
         public void SendMessage(string methodName, object value) => Engine.SendMessage(this, methodName, value, true);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => SendMessage(methodName, value);
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, false);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, true);
-        private void BroadcastMessage(string methodName, object parameter, bool hasArg)
-        {
-            foreach (var go in Engine.CollectActive(this)) Engine.SendMessage(go, methodName, parameter, hasArg);
-        }
 
         // ---- scene search ----
-        public static GameObject Find(string name)
-        {
-            foreach (var go in Engine.SnapshotObjects())
-                if (go.activeInHierarchy && (go.name == name || Finder.Matches(go, Finder.Parse(name.TrimStart('/'))))) return go;
-            return null;
-        }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            var all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
         /// <summary>Active objects with that tag, in creation order.</summary>
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {

@@ -11,35 +11,16 @@ namespace UnityEngine
         internal bool m_Awoken, m_IsOn, m_Started;
         internal Action m_Update, m_FixedUpdate, m_LateUpdate;
 
-        public static void print(object message) => Debug.Log(message);
-
         /// <summary>Runs the routine to its first yield at once; later steps run in the frame loop.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Engine.FindMethod(GetType(), methodName, value != null ? 1 : 0);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError($"Coroutine '{methodName}' couldn't be started: no such coroutine method on {GetType().Name}");
-                return null;
-            }
-            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-            return Engine.StartCoroutine(this, routine, methodName);
-        }
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.m_Root == routine);
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         /// <summary>Stops coroutines started from that method, by name or by the IEnumerator it returned.</summary>
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.m_Method == methodName);
         public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
 
         /// <summary>Calls the named method (any access) after time seconds of scaled time.</summary>
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, 0f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => Engine.CancelInvokes(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvokes(this, methodName);
-        public bool IsInvoking() => Engine.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
     }
 
     public class YieldInstruction { }
@@ -58,7 +39,6 @@ namespace UnityEngine
         internal bool m_Done;
 
         internal Coroutine() { }
-        internal void Stop() => m_Done = true;
     }
 
     public sealed class WaitForSeconds : YieldInstruction
@@ -78,26 +58,10 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    /// <summary>Waits for unscaled time (frame time as stepped by the player, not wall-clock).</summary>
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float m_Until;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; m_Until = Time.unscaledTime + time; }
-        public override bool keepWaiting => Time.unscaledTime < m_Until;
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> m_Predicate;
         public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
         public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
     }
 }

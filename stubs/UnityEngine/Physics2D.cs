@@ -7,64 +7,26 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-    public enum ForceMode2D { Force = 0, Impulse = 1 }
-    [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
+    public enum RigidbodyType2D { Dynamic = 0, Static = 2 }
 
     public sealed class Rigidbody2D : Component
     {
         [SerializeField] private RigidbodyType2D m_BodyType = RigidbodyType2D.Dynamic;
         [SerializeField] private float m_Mass = 1f;
-        [SerializeField] private float m_GravityScale = 1f;
-        [SerializeField] private float m_LinearDrag;
-        [SerializeField] private float m_AngularDrag = 0.05f;
-        [SerializeField] private bool m_Simulated = true;
-        [SerializeField] private RigidbodyConstraints2D m_Constraints;
         [SerializeField] private Vector2 m_Velocity;
-        [SerializeField] private float m_AngularVelocity;
 
-        public RigidbodyType2D bodyType { get => m_BodyType; set { m_BodyType = value; if (value == RigidbodyType2D.Static) { m_Velocity = Vector2.zero; m_AngularVelocity = 0; } } }
-        public bool isKinematic { get => m_BodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
+        public RigidbodyType2D bodyType { get => m_BodyType; set { m_BodyType = value; if (value == RigidbodyType2D.Static) m_Velocity = Vector2.zero; } }
         public float mass { get => m_Mass; set => m_Mass = Math.Max(1e-4f, value); }
-        public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
-        public float drag { get => m_LinearDrag; set => m_LinearDrag = Math.Max(0, value); }
-        public float linearDamping { get => drag; set => drag = value; }
-        public float angularDrag { get => m_AngularDrag; set => m_AngularDrag = Math.Max(0, value); }
-        public bool simulated { get => m_Simulated; set => m_Simulated = value; }
-        public RigidbodyConstraints2D constraints { get => m_Constraints; set => m_Constraints = value; }
-        public bool freezeRotation
-        {
-            get => (m_Constraints & RigidbodyConstraints2D.FreezeRotation) != 0;
-            set => m_Constraints = value ? m_Constraints | RigidbodyConstraints2D.FreezeRotation : m_Constraints & ~RigidbodyConstraints2D.FreezeRotation;
-        }
         public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
-        public Vector2 linearVelocity { get => m_Velocity; set => m_Velocity = value; }
-        public float angularVelocity { get => m_AngularVelocity; set => m_AngularVelocity = value; }
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public float rotation
-        {
-            get => transform.eulerAngles.z;
-            set => transform.rotation = Quaternion.Euler(0, 0, value);
-        }
 
-        /// <summary>Force: dv = F/m * fixedDeltaTime; Impulse: dv = F/m. Only dynamic bodies respond.</summary>
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        /// <summary>dv = F/m * fixedDeltaTime. Only dynamic bodies respond.</summary>
+        public void AddForce(Vector2 force)
         {
             if (m_BodyType != RigidbodyType2D.Dynamic) return;
-            m_Velocity += force / m_Mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f);
+            m_Velocity += force / m_Mass * Time.fixedDeltaTime;
         }
-        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
-        {
-            if (m_BodyType != RigidbodyType2D.Dynamic) return;
-            m_AngularVelocity += torque / m_Mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f) * Mathf.Rad2Deg;
-        }
-        public void MovePosition(Vector2 p) => position = p;
-        public void MoveRotation(float angle) => rotation = angle;
-        public bool IsSleeping() => m_Velocity == Vector2.zero && m_AngularVelocity == 0;
-        public void Sleep() { m_Velocity = Vector2.zero; m_AngularVelocity = 0; }
-        public void WakeUp() { }
 
-        internal bool Moves => m_Simulated && m_BodyType != RigidbodyType2D.Static && gameObject.activeInHierarchy;
+        internal bool Moves => m_BodyType != RigidbodyType2D.Static && gameObject.activeInHierarchy;
 
         internal override void OnAttachedInternal() => Physics2DWorld.Bodies.Add(this);
         internal override void OnDetachedInternal() => Physics2DWorld.Bodies.Remove(this);
@@ -74,11 +36,9 @@ namespace UnityEngine
     {
         [SerializeField] private bool m_IsTrigger;
         [SerializeField] private Vector2 m_Offset;
-        [SerializeField] private bool m_UsedByEffector;
 
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
         public Vector2 offset { get => m_Offset; set => m_Offset = value; }
-        public bool usedByEffector { get => m_UsedByEffector; set => m_UsedByEffector = value; }
         public Rigidbody2D attachedRigidbody => gameObject.GetComponentInParent<Rigidbody2D>(true);
 
         /// <summary>Axis-aligned box: centre = world position + offset * lossyScale, size = local size * |lossyScale| (rotation ignored).</summary>
@@ -94,13 +54,6 @@ namespace UnityEngine
         }
         internal abstract Vector2 LocalSize(Vector2 absScale);
 
-        public bool OverlapPoint(Vector2 point)
-        {
-            var b = bounds;
-            return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
-        }
-        public bool IsTouching(Collider2D other) => Physics2DWorld.Overlap(bounds, other.bounds);
-
         internal bool Live => !m_Destroyed && m_Enabled && gameObject.activeInHierarchy;
 
         internal override void OnAttachedInternal() => Physics2DWorld.Colliders.Add(this);
@@ -114,28 +67,11 @@ namespace UnityEngine
         internal override Vector2 LocalSize(Vector2 s) => new Vector2(m_Size.x * s.x, m_Size.y * s.y);
     }
 
-    public sealed class CircleCollider2D : Collider2D
-    {
-        [SerializeField] private float m_Radius = 0.5f;
-        public float radius { get => m_Radius; set => m_Radius = value; }
-        internal override Vector2 LocalSize(Vector2 s) { var d = 2 * m_Radius * Math.Max(s.x, s.y); return new Vector2(d, d); }
-    }
-
-    public abstract class Effector2D : Behaviour
-    {
-        [SerializeField] private bool m_UseColliderMask;
-        public bool useColliderMask { get => m_UseColliderMask; set => m_UseColliderMask = value; }
-    }
-
     /// <summary>Carries dynamic bodies that overlap its object's collider along +x at speed units per second.</summary>
-    public sealed class SurfaceEffector2D : Effector2D
+    public sealed class SurfaceEffector2D : Behaviour
     {
         [SerializeField] private float m_Speed;
-        [SerializeField] private float m_SpeedVariation;
-        [SerializeField] private float m_ForceScale = 0.1f;
         public float speed { get => m_Speed; set => m_Speed = value; }
-        public float speedVariation { get => m_SpeedVariation; set => m_SpeedVariation = value; }
-        public float forceScale { get => m_ForceScale; set => m_ForceScale = value; }
     }
 }
 
@@ -164,13 +100,10 @@ namespace UnityEngine.StandIn
                     var t = body.transform;
                     t.position += new Vector3(v.x * dt, v.y * dt, 0);
                 }
-                if (body.angularVelocity != 0 && !body.freezeRotation) body.transform.Rotate(0, 0, body.angularVelocity * dt, Space.World);
                 if (body.bodyType != RigidbodyType2D.Dynamic) continue;
-                var keep = Math.Max(0f, 1f - (2f + body.drag) * dt);
+                var keep = Math.Max(0f, 1f - 2f * dt);
                 v *= keep;
                 body.velocity = v.sqrMagnitude < 1e-4f ? Vector2.zero : v;
-                var w = body.angularVelocity * Math.Max(0f, 1f - (2f + body.angularDrag) * dt);
-                body.angularVelocity = Math.Abs(w) < 0.01f ? 0 : w;
             }
 
             var live = new List<Collider2D>();

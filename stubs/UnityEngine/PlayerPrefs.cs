@@ -50,7 +50,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) => Set(key, s => s.Ints[key] = value);
-        public static void SetFloat(string key, float value) => Set(key, s => s.Floats[key] = value);
         public static void SetString(string key, string value) => Set(key, s => s.Strings[key] = value ?? "");
 
         /// <summary>The value stored under key as an int, else defaultValue (also when the key holds another type).</summary>
@@ -61,10 +60,6 @@ namespace UnityEngine
         public static bool HasKey(string key)
         {
             lock (s_Lock) return s_Store.Ints.ContainsKey(key) || s_Store.Floats.ContainsKey(key) || s_Store.Strings.ContainsKey(key);
-        }
-        public static void DeleteKey(string key)
-        {
-            lock (s_Lock) { s_Store.Ints.Remove(key); s_Store.Floats.Remove(key); s_Store.Strings.Remove(key); }
         }
         public static void DeleteAll() { lock (s_Lock) s_Store = new Store(); }
 

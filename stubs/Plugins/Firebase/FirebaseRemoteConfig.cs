@@ -21,8 +21,6 @@ namespace Firebase.RemoteConfig
             this.value = value;
         }
 
-        public string StringValue => value ?? string.Empty;
-
         public long LongValue
         {
             get
@@ -35,16 +33,6 @@ namespace Firebase.RemoteConfig
 
         public double DoubleValue =>
             double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : 0;
-
-        public bool BooleanValue
-        {
-            get
-            {
-                if (value == null) return false;
-                string v = value.Trim().ToLowerInvariant();
-                return v == "true" || v == "1" || v == "yes" || v == "on";
-            }
-        }
     }
 
     public static class FirebaseRemoteConfig

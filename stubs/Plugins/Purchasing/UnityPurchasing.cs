@@ -17,14 +17,12 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public enum PurchaseFailureReason
@@ -32,18 +30,12 @@ namespace UnityEngine.Purchasing
         PurchasingUnavailable,
         ExistingPurchasePending,
         ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        UserCancelled
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
+        NoProductsAvailable
     }
 
     public interface IPurchasingModule
@@ -245,7 +237,7 @@ namespace UnityEngine.Purchasing
     public static class StandInStore
     {
         private static readonly HashSet<string> paid = new HashSet<string>();
-        // Receipts of owned non-consumables and subscriptions, given back at each initialization.
+        // Receipts of owned non-consumables, given back at each initialization.
         private static readonly Dictionary<string, Receipt> owned = new Dictionary<string, Receipt>();
 
         /// <summary>Stand-in only, for tests: pays for the next purchase of this product (definition or store id).</summary>

@@ -15,25 +15,8 @@ public class iTween : MonoBehaviour
         easeInSine,
         easeOutSine,
         easeInOutSine,
-        easeInQuad,
-        easeOutQuad,
-        easeInOutQuad,
-        easeInCubic,
-        easeOutCubic,
-        easeInOutCubic,
-        easeInQuart,
-        easeOutQuart,
-        easeInOutQuart,
-        easeInExpo,
         easeOutExpo,
-        easeInOutExpo,
-        easeInCirc,
-        easeOutCirc,
-        easeInOutCirc,
-        easeInBack,
-        easeOutBack,
-        easeInOutBack,
-        spring
+        easeOutCirc
     }
 
     public enum LoopType
@@ -45,7 +28,7 @@ public class iTween : MonoBehaviour
 
     private enum Kind { Value, Move, Scale }
 
-    private enum ValueKind { Float, Double, Color, Vector2, Vector3 }
+    private enum ValueKind { Float, Double, Color, Vector3 }
 
     // None of these is serialized: a copy made by Instantiate is unconfigured and removes itself.
     private bool configured;
@@ -261,9 +244,6 @@ public class iTween : MonoBehaviour
             case ValueKind.Color:
                 value = new Color(Lerp(0, eased), Lerp(1, eased), Lerp(2, eased), Lerp(3, eased));
                 break;
-            case ValueKind.Vector2:
-                value = new Vector2(Lerp(0, eased), Lerp(1, eased));
-                break;
             case ValueKind.Vector3:
                 value = new Vector3(Lerp(0, eased), Lerp(1, eased), Lerp(2, eased));
                 break;
@@ -317,14 +297,6 @@ public class iTween : MonoBehaviour
             from = new[] { a.x, a.y, a.z };
             to = new[] { b.x, b.y, b.z };
         }
-        else if (fromValue is Vector2 || toValue is Vector2)
-        {
-            valueKind = ValueKind.Vector2;
-            Vector2 a = fromValue is Vector2 va ? va : default(Vector2);
-            Vector2 b = toValue is Vector2 vb ? vb : default(Vector2);
-            from = new[] { a.x, a.y };
-            to = new[] { b.x, b.y };
-        }
         else if (fromValue is double || toValue is double)
         {
             valueKind = ValueKind.Double;
@@ -342,7 +314,6 @@ public class iTween : MonoBehaviour
     private static Vector3 ToVector3(object value)
     {
         if (value is Vector3 v3) return v3;
-        if (value is Vector2 v2) return new Vector3(v2.x, v2.y, 0f);
         return default(Vector3);
     }
 
@@ -376,7 +347,6 @@ public class iTween : MonoBehaviour
 
     private static float Ease(EaseType type, float t)
     {
-        const float back = 1.70158f;
         const float PI = (float)Math.PI;
         switch (type)
         {
@@ -384,39 +354,8 @@ public class iTween : MonoBehaviour
             case EaseType.easeInSine: return 1f - (float)Math.Cos(t * PI / 2f);
             case EaseType.easeOutSine: return (float)Math.Sin(t * PI / 2f);
             case EaseType.easeInOutSine: return -((float)Math.Cos(PI * t) - 1f) / 2f;
-            case EaseType.easeInQuad: return t * t;
-            case EaseType.easeOutQuad: return 1f - (1f - t) * (1f - t);
-            case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : 1f - Pow(-2f * t + 2f, 2) / 2f;
-            case EaseType.easeInCubic: return t * t * t;
-            case EaseType.easeOutCubic: return 1f - Pow(1f - t, 3);
-            case EaseType.easeInOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - Pow(-2f * t + 2f, 3) / 2f;
-            case EaseType.easeInQuart: return t * t * t * t;
-            case EaseType.easeOutQuart: return 1f - Pow(1f - t, 4);
-            case EaseType.easeInOutQuart: return t < 0.5f ? 8f * Pow(t, 4) : 1f - Pow(-2f * t + 2f, 4) / 2f;
-            case EaseType.easeInExpo: return t <= 0f ? 0f : Pow(2f, 10f * t - 10f);
             case EaseType.easeOutExpo: return t >= 1f ? 1f : 1f - Pow(2f, -10f * t);
-            case EaseType.easeInOutExpo:
-                if (t <= 0f) return 0f;
-                if (t >= 1f) return 1f;
-                return t < 0.5f ? Pow(2f, 20f * t - 10f) / 2f : (2f - Pow(2f, -20f * t + 10f)) / 2f;
-            case EaseType.easeInCirc: return 1f - (float)Math.Sqrt(Math.Max(0f, 1f - t * t));
             case EaseType.easeOutCirc: return (float)Math.Sqrt(Math.Max(0f, 1f - (t - 1f) * (t - 1f)));
-            case EaseType.easeInOutCirc:
-                return t < 0.5f
-                    ? (1f - (float)Math.Sqrt(Math.Max(0f, 1f - 4f * t * t))) / 2f
-                    : ((float)Math.Sqrt(Math.Max(0f, 1f - Pow(-2f * t + 2f, 2))) + 1f) / 2f;
-            case EaseType.easeInBack: return (back + 1f) * t * t * t - back * t * t;
-            case EaseType.easeOutBack: return 1f + (back + 1f) * Pow(t - 1f, 3) + back * Pow(t - 1f, 2);
-            case EaseType.easeInOutBack:
-            {
-                const float b2 = back * 1.525f;
-                return t < 0.5f
-                    ? Pow(2f * t, 2) * ((b2 + 1f) * 2f * t - b2) / 2f
-                    : (Pow(2f * t - 2f, 2) * ((b2 + 1f) * (2f * t - 2f) + b2) + 2f) / 2f;
-            }
-            case EaseType.spring:
-                // A damped spring: overshoots, then settles exactly at 1.
-                return 1f - Pow(1f - t, 2) * (float)Math.Cos(3f * PI * t);
             default: return t;
         }
     }

@@ -20,7 +20,6 @@ namespace UnityEngine.StandIn
         private static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
         internal static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
         internal static string PendingScene;
-        internal static string ActiveSceneName = "";
         internal static bool InFrame;
         /// <summary>While a scene is being built, Awake/OnEnable wait until the whole scene exists.</summary>
         internal static int Defer;
@@ -275,12 +274,11 @@ namespace UnityEngine.StandIn
 
         // ------------------------------------------------------------------ scenes
 
-        internal static void DestroyAll(bool keepDontDestroyOnLoad)
+        internal static void DestroyAll()
         {
             Transform[] roots;
             lock (Sync) roots = Roots.ToArray();
-            foreach (var r in roots)
-                if (!(keepDontDestroyOnLoad && r.m_GameObject.m_DontDestroyOnLoad)) DestroyNow(r.m_GameObject);
+            foreach (var r in roots) DestroyNow(r.m_GameObject);
             s_PendingDestroy.RemoveAll(p => p.Key.m_Destroyed);
         }
 
@@ -294,9 +292,7 @@ namespace UnityEngine.StandIn
                 Debug.LogError(msg);
                 return;
             }
-            DestroyAll(true);
-            ActiveSceneName = sceneName;
-            Time.s_LevelLoadTime = Time.time;
+            DestroyAll();
             Defer++;
             try { build(); }
             catch (Exception e) { if (rethrow) throw; Debug.LogException(e); }
@@ -318,12 +314,11 @@ namespace UnityEngine.StandIn
         internal static void Reset()
         {
             // Teardown callbacks may create objects (a helper object, say): destroy those too.
-            for (int i = 0; i < 5 && Roots.Count > 0; i++) DestroyAll(false);
+            for (int i = 0; i < 5 && Roots.Count > 0; i++) DestroyAll();
             s_Coroutines.Clear();
             s_Invokes.Clear();
             s_PendingDestroy.Clear();
             PendingScene = null;
-            ActiveSceneName = "";
             Defer = 0;
             s_FixedAccumulator = 0;
             Physics2DWorld.Reset();
@@ -517,9 +512,6 @@ namespace UnityEngine.StandIn
             foreach (var i in s_Invokes)
                 if (i.Owner == (object)owner && (name == null || i.Name == name)) i.Cancelled = true;
         }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name) =>
-            s_Invokes.Exists(i => !i.Cancelled && i.Owner == (object)owner && (name == null || i.Name == name));
 
         private static void RunInvokes()
         {

@@ -110,7 +110,7 @@ namespace UnityEngine.StandIn
             foreach (var obj in new[] { go, handler })
                 foreach (var c in obj.m_Components)
                     if (c is Selectable s && s.isActiveAndEnabled && !s.interactable) return false;
-            return CanvasGroup.Allows(go, true);
+            return CanvasGroup.Allows(go);
         }
 
         /// <summary>Calls the handler method on every component of the first object (go or above) that has one.</summary>
@@ -201,12 +201,10 @@ namespace UnityEngine.StandIn
                     switch (c)
                     {
                         case TMP_Text t when !string.IsNullOrEmpty(t.text): lines.Add($"{N()}: {OneLine(t.text)}"); break;
-                        case Text t when !string.IsNullOrEmpty(t.text): lines.Add($"{N()}: {OneLine(t.text)}"); break;
                         case Button _: lines.Add($"{N()} [{(IsPressable(go) ? "on" : "off")}]"); break;
                         case Toggle t: lines.Add($"{N()} <{(t.isOn ? "on" : "off")}>"); break;
                         case Dropdown d: lines.Add($"{N()} <{d.value}>"); break;
                         case InputField f: lines.Add($"{N()} <\"{f.text}\">"); break;
-                        case Slider s: lines.Add($"{N()} <{s.value.ToString("0.###", inv)}>"); break;
                         case Image i when i.type == Image.Type.Filled: lines.Add($"{N()} (fill {i.fillAmount.ToString("0.00", inv)})"); break;
                         case Animator a:
                             var ps = a.Parameters();

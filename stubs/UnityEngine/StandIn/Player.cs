@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.StandIn
 {
-    /// <summary>A component whose value the player can set from text (Toggle, Dropdown, InputField, Slider, ColorPicker...).</summary>
+    /// <summary>A component whose value the player can set from text (Toggle, Dropdown, InputField, ColorPicker).</summary>
     public interface ISettable { void SetValue(string value); }
 
     public static class Player
@@ -124,7 +124,7 @@ namespace UnityEngine.StandIn
             foreach (var c in go.m_Components.ToArray())
             {
                 if (!(c is ISettable s)) continue;
-                if (c is UI.Selectable sel && !(sel.interactable && CanvasGroup.Allows(go, true))) return false;
+                if (c is UI.Selectable sel && !(sel.interactable && CanvasGroup.Allows(go))) return false;
                 try { s.SetValue(value); }
                 catch (FormatException e) { Debug.LogError($"Set {query}: {e.Message}"); return false; }
                 catch (OverflowException e) { Debug.LogError($"Set {query}: {e.Message}"); return false; }
@@ -179,12 +179,7 @@ namespace UnityEngine.StandIn
                         s_Pressed = e.Target;
                         if (e.Target == null) break;
                         EventSystem.s_PointerOverUI = true;
-                        s_PressData = new PointerEventData(EventSystem.current)
-                        {
-                            position = e.Position, pressPosition = e.Position, button = PointerEventData.InputButton.Left,
-                            pointerEnter = e.Target, rawPointerPress = e.Target, eligibleForClick = true, clickTime = Time.unscaledTime
-                        };
-                        s_PressData.pointerPress = Finder.AnyHandler(e.Target);
+                        s_PressData = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
                         Finder.Execute<IPointerDownHandler>(e.Target, s_PressData, (h, d) => h.OnPointerDown(d));
                         break;
                     case PointerKind.Up:
@@ -198,7 +193,6 @@ namespace UnityEngine.StandIn
                         if (target) Finder.Execute<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp(d));
                         if (target && Finder.IsPressable(target))
                         {
-                            data.clickCount = 1;
                             Finder.Execute<IPointerClickHandler>(target, data, (h, d) => h.OnPointerClick(d));
                         }
                         s_PressData = null;
