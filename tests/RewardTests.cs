@@ -216,7 +216,8 @@ public class RewardTests : GameTest
         Press("PopupOfflineEarnings(Clone)/CollectButton");
         Wait(3f);
 
-        Assert.InRange(Money, 200 + 2640, 200 + 2641);
+        // Real time passes while the game loads: 4.4 more a second.
+        Assert.InRange(Money, 200 + 2640, 200 + 2640 + 22);
         Assert.False(IsShown("PopupOfflineEarnings(Clone)"));
     }
 
@@ -244,7 +245,7 @@ public class RewardTests : GameTest
         SetTimestamp(30);
         StartGame();
 
-        Assert.InRange(Money, 200 + 30 * 5 * 0.88, 200 + 31 * 5 * 0.88);
+        Assert.InRange(Money, 200 + 30 * 5 * 0.88, 200 + 35 * 5 * 0.88);
         Assert.False(IsShown("PopupOfflineEarnings(Clone)"));
     }
 
