@@ -85,7 +85,7 @@ public class ShopTests : GameTest
         SetMoney(350);
         StartGame();
 
-        // The machine shop hides itself after its start: the size upgrade (300) is affordable.
+        // The machine shop hides itself after its start: the line speed upgrade (320) is affordable.
         Assert.True(IsShown("MachinesTab/Badge"));
         Assert.False(IsShown("ProductsTab/Badge"));
         Press("MachinesTab");
