@@ -98,8 +98,8 @@ public class PopupSettings : PopupBase
     {
         if (IDUserDataManager.Instance.IsRubyInstagramTapped) return;
 
-        // Pays once: the flag is set before the page opens, so the button shows as inactive on the
-        // next Init even if the app is left now.
+        // The flag is set before the page opens, so the button shows as inactive on the next Init
+        // even if the app is left now.
         IDUserDataManager.Instance.IsRubyInstagramTapped = true;
 
         Application.OpenURL("instagram://user?username=examplestudio");
