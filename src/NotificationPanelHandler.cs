@@ -93,9 +93,9 @@ public class NotificationPanelHandler : RGMonoBehaviour {
     public void Disappear() {
 
         button.interactable = false;
-        // Dismissing also moves the view to floor UnlockedFactories + 1. For example, 3 unlocked
-        // gives floor 4.
-        MonoSingleton<FactoryManager>.Instance.SetFloor(IDUserDataManager.Instance.UnlockedFactories + 1);
+        // Dismissing also moves the view to floor UnlockedFactories + 1, or stays on the last floor
+        // when every floor is open. For example, 3 unlocked gives floor 4.
+        MonoSingleton<FactoryManager>.Instance.SetFloor(Mathf.Min(IDUserDataManager.Instance.UnlockedFactories + 1, MonoSingleton<FactoryManager>.Instance.NumberOfFloors - 1));
         StopCoroutine("AppearRoutine");
         StartCoroutine(DisappearRoutine());
     }

@@ -80,6 +80,24 @@ public class ShopTests : GameTest
     }
 
     [Fact]
+    public void FloorNoticeStaysOnTheLastFloorWhenEveryFloorIsOpen()
+    {
+        // Group 63 opens both floors of product_2 from the start.
+        PlayerPrefs.SetInt("DevModeGroupKey", 63);
+        SetMoney(5000);
+        StartGame();
+        Press("ProductItem1");
+        Press("ProductItem2");
+        Wait(11f);
+
+        Press("NotificationPanel");
+        Wait(1.5f);
+
+        Assert.Equal(1, FactoryManager.Instance.TargetFloor);
+        Assert.DoesNotContain("Exception", Log);
+    }
+
+    [Fact]
     public void BadgesShowWhatTheHiddenShopsCanBuy()
     {
         SetMoney(350);
