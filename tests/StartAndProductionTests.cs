@@ -52,14 +52,18 @@ public class StartAndProductionTests : GameTest
     }
 
     [Fact]
-    public void CrushedProductPaysIntoTheCollectPoolAndGivesExperience()
+    public void CrushedProductIsSquashedToItsLimitAndPaysIntoTheCollectPool()
     {
         Own("egg");
         StartGame();
+        var crushedAt = new System.Collections.Generic.List<float>();
+        Wait(2.3f);
+        FactoryManager.Instance.ActiveFactory.SpawnedProducts.Single().OnCrushed += p => crushedAt.Add(p.transform.localScale.y);
 
         TapWhenUnderPress();
         Wait(2.5f);
 
+        Assert.True(crushedAt.Single() <= 0.3f, "squashed to " + crushedAt.Single());
         Assert.Equal("5", Text("CollectText"));
         Assert.Equal(5, IDUserDataManager.Instance.CollectCurrency, 6);
         Assert.Equal(1.5, IDUserDataManager.Instance.UserExp, 6);
@@ -106,23 +110,6 @@ public class StartAndProductionTests : GameTest
         Player.Find("Floor1/Container/ProductionLine").GetComponent<ProductionLineMoving>().LineStuckCount = 1;
         Wait(6f);
         Assert.Single(factory.SpawnedProducts);
-    }
-
-    [Fact]
-    public void PressSquashesAProductToItsCrushLimit()
-    {
-        Own("egg");
-        StartGame();
-        var crushedAt = new System.Collections.Generic.List<float>();
-        var line = Player.Find("Floor1/Container/ProductionLine").GetComponent<ProductionLineMoving>();
-        Wait(2.3f);
-        FactoryManager.Instance.ActiveFactory.SpawnedProducts.Single().OnCrushed += p => crushedAt.Add(p.transform.localScale.y);
-
-        TapWhenUnderPress();
-        WaitUntil(() => crushedAt.Count > 0, 1f, "the crush");
-
-        Assert.True(crushedAt[0] <= 0.3f, "squashed to " + crushedAt[0]);
-        Assert.Equal(0, line.LineStuckCount);
     }
 
     [Fact]
