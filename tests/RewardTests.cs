@@ -15,6 +15,17 @@ public class RewardTests : GameTest
         PlayerPrefs.SetString("OfflineEarningsTimestamp", (Helper.CurrentTimeSpan().TotalSeconds - secondsAgo).ToString());
     }
 
+    /// <summary>
+    /// Starts with 100 in the collect pool and opens the collect popup.
+    /// </summary>
+    private static void OpenCollectPopup()
+    {
+        PlayerPrefs.SetString("CollectCurrency", "100");
+        StartGame();
+        Press("TopPanel/CollectButton");
+        Wait(1f);
+    }
+
     [Fact]
     public void FullBarLevelsUpByItselfInGatherMode()
     {
@@ -104,10 +115,7 @@ public class RewardTests : GameTest
     [Fact]
     public void DoubledCollectMayOfferOneAndAHalfTimesMore()
     {
-        PlayerPrefs.SetString("CollectCurrency", "100");
-        StartGame();
-        Press("TopPanel/CollectButton");
-        Wait(1f);
+        OpenCollectPopup();
 
         // This seed makes the even chance show the 1.5x offer.
         UnityEngine.Random.InitState(3);
@@ -125,10 +133,7 @@ public class RewardTests : GameTest
     [Fact]
     public void RewardArrivingWithinTwoSecondsOfTheCloseStillCounts()
     {
-        PlayerPrefs.SetString("CollectCurrency", "100");
-        StartGame();
-        Press("TopPanel/CollectButton");
-        Wait(1f);
+        OpenCollectPopup();
 
         IronSourceEvents.StandInLateRewardSeconds = 1f;
         Press("PopupCollect(Clone)/DoubleButton");
@@ -144,10 +149,7 @@ public class RewardTests : GameTest
     [Fact]
     public void RewardArrivingTooLateKeepsThePopupOpen()
     {
-        PlayerPrefs.SetString("CollectCurrency", "100");
-        StartGame();
-        Press("TopPanel/CollectButton");
-        Wait(1f);
+        OpenCollectPopup();
 
         IronSourceEvents.StandInLateRewardSeconds = 3f;
         Press("PopupCollect(Clone)/DoubleButton");
