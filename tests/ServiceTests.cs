@@ -76,6 +76,7 @@ public class ServiceTests : GameTest
         Assert.False(IsOn("NoAdsButton"));
         Assert.False(IsShown("PopupLoading(Clone)"));
         Assert.Equal(Vector2.zero, Player.Find("BottomPanel").GetComponent<RectTransform>().sizeDelta);
+        Assert.False(AppodealAds.Unity.Api.Appodeal.StandInIsBannerShowing);
         AdsManager.Instance.ShowInterstitial();
         Wait(0.1f);
         Assert.DoesNotContain("ADJUST_TOKEN_INTERSTITIAL_OPENED", Log);

@@ -259,6 +259,7 @@ namespace GarnoNo
         {
             if (ProductId == "removeads")
             {
+                MonoSingleton<AdsManager>.Instance.ClearBanner();
             }
         }
 
