@@ -1,7 +1,6 @@
 using System;
 using GarnoNo;
 using GarnoNo.Haptic;
-using GarnoNo.Upgrade;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.StandIn;
@@ -139,8 +138,7 @@ public class ServiceTests : GameTest
     [Fact]
     public void UpgradeTabsShowTheirDetailKeepTheSelectionAndReportUpgrades()
     {
-        StartGame();
-        var handler = UnityEngine.Object.FindObjectOfType<UpgradeHandler>();
+        var handler = MainScene.BuildUpgradeTabs();
         var upgrades = new System.Collections.Generic.List<string>();
         handler.OnUpgrade += (id, isFree) => upgrades.Add(id + (isFree ? " free" : ""));
         Assert.Equal("Speed", Text("TypeText"));
@@ -160,7 +158,8 @@ public class ServiceTests : GameTest
         Press("UpgradeWithAdButton");
         Assert.Equal(new[] { "2", "2 free" }, upgrades);
 
-        StartGame();
+        Player.Clear();
+        MainScene.BuildUpgradeTabs();
         Assert.Equal("Value", Text("TypeText"));
     }
 
