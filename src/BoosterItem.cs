@@ -71,7 +71,7 @@ public class BoosterItem : MarketItem
         }
         else
         {
-            state = BoosterState.Ready;
+            state = isBoostAvailable ? BoosterState.Ready : BoosterState.Inactive;
         }
 
         // The animator is triggered only on a real state change or on a forced refresh.

@@ -39,9 +39,10 @@ public class FloorMarketHandler : RGMonoBehaviour
     {
         isMovingUp = false;
         isMovingDown = true;
-        // Both moves restart from the current position, so a reversal mid-animation continues
-        // smoothly.
+        // Both moves restart from the current position with the timer at zero, so a reversal
+        // mid-animation continues smoothly.
         startingPoint = rectTransform.anchoredPosition;
+        timer = 0f;
 
         OnMove();
     }
@@ -51,6 +52,7 @@ public class FloorMarketHandler : RGMonoBehaviour
         isMovingDown = false;
         isMovingUp = true;
         startingPoint = rectTransform.anchoredPosition;
+        timer = 0f;
 
         OnMove();
     }
@@ -62,7 +64,7 @@ public class FloorMarketHandler : RGMonoBehaviour
 
         // Restarts the scroll reset so overlapping moves do not run two resets at once.
         StopCoroutine("MoveScrollsRoutine");
-        StartCoroutine(MoveScrollsRoutine());
+        StartCoroutine("MoveScrollsRoutine");
     }
 
     IEnumerator MoveScrollsRoutine()
@@ -104,8 +106,7 @@ public class FloorMarketHandler : RGMonoBehaviour
 
             if (timer > (moveAnimTime * 0.5f))
             {
-                // The shared timer is reset only on completion, so switching direction mid-move
-                // carries the elapsed time over.
+                // The shared timer is reset on completion and at the start of each move.
                 timer = 0f;
                 isMovingDown = false;
                 IsPanelUp = false;

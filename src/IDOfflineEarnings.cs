@@ -40,14 +40,16 @@ public class IDOfflineEarnings : PopupOfflineEarnings
         if (MonoSingleton<GameManager>.Instance)
             MonoSingleton<GameManager>.Instance.HideLoadingPopup();
 
-        // Unsubscribed here so a disabled popup receives no ad availability callbacks.
+        // Unsubscribed here so a disabled popup receives no ad availability, close or reward callbacks.
         IronSourceEvents.onRewardedVideoAvailabilityChangedEvent -= OnRewardedVideoAvailabilityChangedEvent;
+        UnregisterListeners();
     }
 
     void RegisterListeners()
     {
         // Subscribed only while a double-reward video is in progress and removed in
-        // OperateCloseEvent.
+        // OperateCloseEvent; removed first, so a second tap does not subscribe twice.
+        UnregisterListeners();
         IronSourceEvents.onRewardedVideoAdClosedEvent += OnRewardedVideoClosed;
         IronSourceEvents.onRewardedVideoAdRewardedEvent += OnRewardedVideoReceivedReward;
     }
@@ -63,9 +65,9 @@ public class IDOfflineEarnings : PopupOfflineEarnings
         // Before the show animation finishes, availability is only remembered; ShowRoutineFinished
         // applies it later.
         if (isCollectButtonInteractible)
-            ActivateDoubleRewardButton();
+            collectDoubleButton.interactable = isLoaded;
         else
-            isRewardedAdLoaded = true;
+            isRewardedAdLoaded = isLoaded;
     }
 
     private void OnRewardedVideoReceivedReward(IronSourcePlacement placement)

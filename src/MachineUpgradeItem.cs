@@ -81,6 +81,7 @@ public class MachineUpgradeItem : MarketItem
     public void Init(IdleMachineDetails detailsParam)
     {
         Details = detailsParam;
+        isLocked = false;
         UpdateUI();
         buttonHold.OnHoldTap = OnHoldTap;
     }

@@ -47,7 +47,7 @@ public class MoneyManager : MonoSingleton<MoneyManager>
             }
         }
 
-        // The offset is added after the overlap check.
+        // The offset is added after the overlap check, which allows for it.
         addPosition.y += offsetY;
 
         _moneyGained.ShowAlt(amount, addPosition);
@@ -60,7 +60,7 @@ public class MoneyManager : MonoSingleton<MoneyManager>
         {
             if (System.Math.Abs((position.x - item.transform.position.x)) < 1.2f)
             {
-                if (System.Math.Abs((position.y - item.transform.position.y)) < .28f)
+                if (System.Math.Abs((position.y + offsetY - item.transform.position.y)) < .28f)
                 {
                     return false;
                 }

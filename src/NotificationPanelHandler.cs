@@ -87,7 +87,7 @@ public class NotificationPanelHandler : RGMonoBehaviour {
         hasAppeared = true;
         button.interactable = true;
         StopCoroutine("DisappearRoutine");
-        StartCoroutine(AppearRoutine());
+        StartCoroutine("AppearRoutine");
     }
 
     public void Disappear() {
@@ -97,7 +97,7 @@ public class NotificationPanelHandler : RGMonoBehaviour {
         // when every floor is open. For example, 3 unlocked gives floor 4.
         MonoSingleton<FactoryManager>.Instance.SetFloor(Mathf.Min(IDUserDataManager.Instance.UnlockedFactories + 1, MonoSingleton<FactoryManager>.Instance.NumberOfFloors - 1));
         StopCoroutine("AppearRoutine");
-        StartCoroutine(DisappearRoutine());
+        StartCoroutine("DisappearRoutine");
     }
 
     private IEnumerator AppearRoutine() {

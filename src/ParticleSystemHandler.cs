@@ -21,7 +21,7 @@ public class ParticleSystemHandler : PoolableObject {
         // Activate first, since Unity cannot start coroutines on an inactive object.
         gameObject.SetActive(true);
         StopCoroutine("PlayRoutine");
-        StartCoroutine(PlayRoutine());
+        StartCoroutine("PlayRoutine");
 
         if (extraEffects != null) {
             foreach (var item in extraEffects) {

@@ -48,6 +48,7 @@ public class PopupAdditionalMultiplier : GarnoNo.Popup.PopupBase {
         }
 
         IronSourceEvents.onRewardedVideoAvailabilityChangedEvent -= OnRewardedVideoAvailabilityChangedEvent;
+        UnregisterListeners();
         base.Close(delay);
     }
 
@@ -75,6 +76,8 @@ public class PopupAdditionalMultiplier : GarnoNo.Popup.PopupBase {
     }
 
     private void RegisterListeners() {
+        // Removed first, so a second tap before the video opens does not subscribe twice.
+        UnregisterListeners();
         IronSourceEvents.onRewardedVideoAdClosedEvent += OnRewardedVideoClosed;
         IronSourceEvents.onRewardedVideoAdRewardedEvent += OnRewardedVideoReceivedReward;
     }

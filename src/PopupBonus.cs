@@ -61,6 +61,7 @@ public class PopupBonus : GarnoNo.Popup.PopupBase {
     public override void Close(float delay = 0f) {
 
         IronSourceEvents.onRewardedVideoAvailabilityChangedEvent -= OnRewardedVideoAvailabilityChangedEvent;
+        UnregisterListeners();
 
         base.Close(delay);
     }
@@ -122,6 +123,8 @@ public class PopupBonus : GarnoNo.Popup.PopupBase {
     }
 
     private void RegisterListeners() {
+        // Removed first, so a second tap before the video opens does not subscribe twice.
+        UnregisterListeners();
         IronSourceEvents.onRewardedVideoAdClosedEvent += OnRewardedVideoClosed;
         IronSourceEvents.onRewardedVideoAdRewardedEvent += OnRewardedVideoReceivedReward;
     }

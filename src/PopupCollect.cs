@@ -138,6 +138,7 @@ public class PopupCollect : PopupBase
     public override void Close(float delay = 0)
     {
         IronSourceEvents.onRewardedVideoAvailabilityChangedEvent -= OnRewardedVideoAvailabilityChangedEvent;
+        UnregisterListeners();
 
         IDUserDataManager.Instance.OnCollectCurrencyUpdate -= CollectCurrencyUpdate;
 
@@ -148,6 +149,8 @@ public class PopupCollect : PopupBase
 
     private void RegisterListeners()
     {
+        // Removed first, so a second tap before the video opens does not subscribe twice.
+        UnregisterListeners();
         IronSourceEvents.onRewardedVideoAdClosedEvent += OnRewardedVideoClosed;
         IronSourceEvents.onRewardedVideoAdRewardedEvent += OnRewardedVideoReceivedReward;
     }

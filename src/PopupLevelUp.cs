@@ -54,6 +54,7 @@ public class PopupLevelUp : PopupBase
     public override void Close(float delay = 0)
     {
         IronSourceEvents.onRewardedVideoAvailabilityChangedEvent -= OnRewardedVideoAvailabilityChangedEvent;
+        UnregisterListeners();
 
         base.Close(delay);
     }
@@ -126,6 +127,8 @@ public class PopupLevelUp : PopupBase
 
     private void RegisterListeners()
     {
+        // Removed first, so a second tap before the video opens does not subscribe twice.
+        UnregisterListeners();
         IronSourceEvents.onRewardedVideoAdClosedEvent += OnRewardedVideoClosed;
         IronSourceEvents.onRewardedVideoAdRewardedEvent += OnRewardedVideoReceivedReward;
     }

@@ -369,12 +369,13 @@ public class ProductItem : MarketItem
     public override void Init() { }
 
     /// <summary>
-    /// The isListeningLevelUp flag is not cleared, so a later Init will not subscribe again.
+    /// The isListeningLevelUp flag is cleared, so a later Init subscribes again.
     /// </summary>
     public override void CleanUp()
     {
         if (isListeningLevelUp)
         {
+            isListeningLevelUp = false;
             LevelManager.Instance.OnLevelUp -= UpdateUI;
         }
     }

@@ -117,13 +117,15 @@ public class RewardTests : GameTest
     {
         OpenCollectPopup();
 
-        // This seed makes the even chance show the 1.5x offer.
+        // This seed makes the even chance show the 1.5x offer. A second tap pays nothing more.
         UnityEngine.Random.InitState(3);
+        Press("PopupCollect(Clone)/DoubleButton");
         Press("PopupCollect(Clone)/DoubleButton");
         Wait(3f);
         Assert.Equal(400, Money, 6);
         Assert.Equal("150", Text("PopupAdditionalMultiplier(Clone)/AmountText"));
 
+        Press("PopupAdditionalMultiplier(Clone)/DoubleButton");
         Press("PopupAdditionalMultiplier(Clone)/DoubleButton");
         Wait(3f);
         Assert.Equal(550, Money, 6);
@@ -175,14 +177,21 @@ public class RewardTests : GameTest
         Assert.Equal(1000.5, shares.Sum(), 9);
     }
 
-    [Fact]
-    public void BonusButtonLightsUpFromLevelTwoAndPaysUpToFourAndAHalfTimesTheRevenue()
+    /// <summary>
+    /// A level-2 player with an egg waits until the bonus button lights up.
+    /// </summary>
+    private static void WaitForTheBonus()
     {
         PlayerPrefs.SetInt("UserLevel", 2);
         Own("egg");
         StartGame();
-
         WaitUntil(() => IsOn("BonusButton"), 61f, "the bonus");
+    }
+
+    [Fact]
+    public void BonusButtonLightsUpFromLevelTwoAndPaysUpToFourAndAHalfTimesTheRevenue()
+    {
+        WaitForTheBonus();
         Wait(1f);
         var fill = Player.Find("BonusFill").GetComponent<UnityEngine.UI.Image>().fillAmount;
         Assert.InRange(fill, 0.01f, 0.99f);
@@ -195,6 +204,21 @@ public class RewardTests : GameTest
         Assert.InRange(Money - 200, 4.5, 22.5);
         Assert.False(IsShown("PopupBonus(Clone)"));
         Assert.False(IsOn("BonusButton"));
+    }
+
+    [Fact]
+    public void DoubledBonusIsPaidOnceForTwoTaps()
+    {
+        WaitForTheBonus();
+        Press("BonusButton");
+        var bonus = double.Parse(Text("PopupBonus(Clone)/BonusText"), System.Globalization.CultureInfo.InvariantCulture);
+
+        Press("PopupBonus(Clone)/DoubleButton");
+        Press("PopupBonus(Clone)/DoubleButton");
+        Wait(3f);
+
+        Assert.InRange(Money - 200, 2 * bonus - 0.1, 2 * bonus + 0.1);
+        Assert.False(IsShown("PopupBonus(Clone)"));
     }
 
     [Fact]
@@ -238,6 +262,20 @@ public class RewardTests : GameTest
         Wait(3f);
 
         Assert.Equal(200 + 2 * 5280, Money, 6);
+    }
+
+    [Fact]
+    public void OfflineDoubleButtonStaysOffWhenTheVideoRunsOut()
+    {
+        Own("egg");
+        SetTimestamp(600);
+        StartGame();
+        WaitUntil(() => IsShown("PopupOfflineEarnings(Clone)"), 1f, "the offline earnings");
+
+        IronSource.Agent.StandInSetRewardedVideoAvailable(false);
+        Wait(1f);
+
+        Assert.False(Player.Press("PopupOfflineEarnings(Clone)/DoubleButton"));
     }
 
     [Fact]

@@ -158,6 +158,12 @@ public class ServiceTests : GameTest
         Press("UpgradeWithAdButton");
         Assert.Equal(new[] { "2", "2 free" }, upgrades);
 
+        // Turned off for that tab: coming back to it shows the plain button.
+        handler.ChangeUpgradeButton(false, 1);
+        Press("UpgradeTab(Clone)#1");
+        Press("UpgradeTab(Clone)#2");
+        Assert.True(IsShown("UpgradeButton"));
+
         Player.Clear();
         MainScene.BuildUpgradeTabs();
         Assert.Equal("Value", Text("TypeText"));

@@ -139,12 +139,19 @@ public class ShopTests : GameTest
     {
         SetMoney(100000);
         PlayerPrefs.SetInt("ItemLevelm1_f0_size", 4);
+        PlayerPrefs.SetInt("UnlockedFactories", 1);
         StartGame();
         Press("MachinesTab");
 
         Assert.Equal("REQUIRED LEVEL 3", Text("MachineUpgradeItem1/PriceText"));
         Assert.False(Player.Press("MachineUpgradeItem1"));
         Assert.True(IsOn("MachineUpgradeItem2"));
+
+        // The next floor's press size is at its first level: no gate.
+        Press("FloorIndicator2");
+        Wait(1.5f);
+        Assert.Equal("4.8K", Text("MachineUpgradeItem1/PriceText"));
+        Assert.True(IsOn("MachineUpgradeItem1"));
     }
 
     [Fact]
@@ -170,6 +177,17 @@ public class ShopTests : GameTest
         StartGame();
         Assert.InRange(MarketManager.Instance.GetBoosterWithType(BoosterType.WorkFaster).TimeLeft.TotalSeconds, 230, 240);
         Assert.False(MarketManager.Instance.IsBoosterActive(BoosterType.LevelFaster));
+    }
+
+    [Fact]
+    public void BoosterWithoutAVideoStaysInactive()
+    {
+        StartGame();
+        IronSource.Agent.StandInSetRewardedVideoAvailable(false);
+        Press("BoostersTab");
+        Wait(1f);
+
+        Assert.Contains("BoosterItem(Clone)#1 {State=2}", Player.Screen());
     }
 
     [Fact]

@@ -13,8 +13,10 @@ namespace UnityEngine
 
         /// <summary>Runs the routine to its first yield at once; later steps run in the frame loop.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
+        /// <summary>Starts the named IEnumerator method (any access) without arguments.</summary>
+        public Coroutine StartCoroutine(string methodName) => Engine.StartCoroutine(this, Engine.FindMethod(GetType(), methodName, 0)?.Invoke(this, null) as IEnumerator, methodName);
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.m_Root == routine);
-        /// <summary>Stops coroutines started from that method, by name or by the IEnumerator it returned.</summary>
+        /// <summary>As in Unity, stops only the coroutines started by that method name.</summary>
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.m_Method == methodName);
         public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
 

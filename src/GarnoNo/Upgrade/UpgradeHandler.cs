@@ -31,7 +31,7 @@ namespace GarnoNo.Upgrade
                 if (System.Math.Abs(ownedAmount - value) < 0.1d)
                     return;
                 ownedAmount = value;
-                // Refreshes only while visible; OnEnable does not refresh funds-based highlights.
+                // Refreshes only while visible; OnEnable refreshes the funds-based highlights.
                 if (gameObject.activeInHierarchy)
                     CurrencyUpdated();
             }
@@ -104,6 +104,7 @@ namespace GarnoNo.Upgrade
         {
             lastSelectedIndex = PlayerPrefs.GetInt(lastTabKey, 0);
             ChangeTabManually(lastSelectedIndex);
+            CurrencyUpdated();
         }
 
         public void ChangeTabManually(int index)
@@ -187,9 +188,8 @@ namespace GarnoNo.Upgrade
 
         public void ChangeUpgradeButton(bool watchAd, int tabIndex = -1)
         {
-            // Stored even when watchAd is false, so switching to this tab later still shows the ad
-            // button.
-            tabIndexWithFreeUpgradeBtn = tabIndex;
+            // Stored only when watchAd is true, so switching to this tab later shows the ad button.
+            tabIndexWithFreeUpgradeBtn = watchAd ? tabIndex : -1;
             if (watchAd && lastSelectedIndex == tabIndex)
                 tabDetail.ChangeUpgradeButton(true, ownedAmount, MonoSingleton<UpgradeManager>.Instance.UpgradeInfo[lastSelectedIndex]);
             else

@@ -87,6 +87,16 @@ public class IronSource
         return rewardedAvailable;
     }
 
+    /// <summary>
+    /// Stand-in only, for tests: whether a rewarded video can be shown; the availability event
+    /// follows on a later frame, as the SDK sends it when a video loads or runs out.
+    /// </summary>
+    public void StandInSetRewardedVideoAvailable(bool available)
+    {
+        rewardedAvailable = available;
+        PluginFrameRunner.AfterFrames(1, () => IronSourceEvents.RaiseRewardedVideoAvailabilityChanged(available));
+    }
+
     public void showRewardedVideo()
     {
         if (!rewardedAvailable)

@@ -417,19 +417,11 @@ namespace UnityEngine.StandIn
                 Debug.LogError($"Coroutine couldn't be started because the game object '{owner.name}' is inactive!");
                 return null;
             }
-            var co = new Coroutine { m_Owner = owner, m_Root = routine, m_Method = methodName ?? MethodNameOf(routine) };
+            var co = new Coroutine { m_Owner = owner, m_Root = routine, m_Method = methodName };
             co.m_Stack.Push(routine);
             s_Coroutines.Add(co);
             Step(co);
             return co;
-        }
-
-        /// <summary>Compiler-generated iterator types are named "&lt;Method&gt;d__N".</summary>
-        private static string MethodNameOf(IEnumerator routine)
-        {
-            var n = routine.GetType().Name;
-            var end = n.IndexOf(">d__", StringComparison.Ordinal);
-            return n.StartsWith("<") && end > 1 ? n.Substring(1, end - 1) : null;
         }
 
         private static void Step(Coroutine co)
