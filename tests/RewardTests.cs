@@ -6,7 +6,7 @@ using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// Jobs 10 to 13: experience and levels, collect, bonus and offline earnings.
+/// Experience and levels, collect, bonus and offline earnings.
 /// </summary>
 public class RewardTests : GameTest
 {

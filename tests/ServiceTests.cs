@@ -7,7 +7,7 @@ using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// Jobs 14 to 18: settings, ads and purchases, the developer panel, the upgrade tabs and the
+/// Settings, ads and purchases, the developer panel, the upgrade tabs and the
 /// services.
 /// </summary>
 public class ServiceTests : GameTest

@@ -6,7 +6,7 @@ using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// Jobs 4 to 9: the product and machine shops, boosters, shop tabs, floors and unlocking.
+/// The product and machine shops, boosters, shop tabs, floors and unlocking.
 /// </summary>
 public class ShopTests : GameTest
 {

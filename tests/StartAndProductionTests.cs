@@ -6,7 +6,7 @@ using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 to 3: start, production and crushing, tap and flick.
+/// Start, production and crushing, tap and flick.
 /// </summary>
 public class StartAndProductionTests : GameTest
 {
