@@ -16,11 +16,11 @@ public class  BoosterMarketHandler : MonoSingleton<BoosterMarketHandler>
     private void Start()
     {
         boosterButtons = new List<BoosterItem>();
-        var unorderedBoosters = MarketManager.Instance.BoosterList;
+        var boosterList = MarketManager.Instance.BoosterList;
         // One item is built per booster in list order, each bound to its own details.
-        for (int i = 0; i < unorderedBoosters.List.Count; i++)
+        for (int i = 0; i < boosterList.List.Count; i++)
         {
-            var boosterDetail = unorderedBoosters.List.ElementAt(i);
+            var boosterDetail = boosterList.List.ElementAt(i);
             var boosterButton = Instantiate(boosterTemplate, contentTransform);
             boosterButton.Init(boosterDetail, this);
             boosterButtons.Add(boosterButton);

@@ -10,12 +10,12 @@ public class EventManager : MonoSingleton<EventManager> {
 			return;
 		}
 
-		string text = string.Format("Day{0}", MonoSingleton<GameManager>.Instance.DayCount);
-		string arg = string.Format("{0}", amount);
+		string dayText = string.Format("Day{0}", MonoSingleton<GameManager>.Instance.DayCount);
+		string amountText = string.Format("{0}", amount);
 		// The design event id has the form "Day3:description:5". The same amount is also the event
 		// value and the progression score.
-		string message = string.Format("{0}:{1}:{2}", text, description, amount);
+		string message = string.Format("{0}:{1}:{2}", dayText, description, amount);
 		GameAnalytics.NewDesignEvent(message, amount);
-		GameAnalytics.NewProgressionEvent(GAProgressionStatus.Start, text, description, arg, amount);
+		GameAnalytics.NewProgressionEvent(GAProgressionStatus.Start, dayText, description, amountText, amount);
 	}
 }

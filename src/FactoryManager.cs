@@ -128,11 +128,11 @@ public class FactoryManager : MonoSingleton<FactoryManager> {
 	private void HandleMovement() {
 		if (this.isMoving) {
 			this.moveTimer += TimeManager.DeltaTime;
-			// time exceeds 1 on the final frame, and Ease may overshoot, so the position is
+			// progress exceeds 1 on the final frame, and Ease may overshoot, so the position is
 			// snapped to the exact target once the timer reaches moveAnimTime.
-			float time = this.moveTimer / this.moveAnimTime;
-			float time2 = Ease.EaseOutSine(0f, 1f, time);
-			this.cameraTransform.position = Vector3.Lerp(this.startPosition, this.ActiveFactory.transform.position, time2);
+			float progress = this.moveTimer / this.moveAnimTime;
+			float easedProgress = Ease.EaseOutSine(0f, 1f, progress);
+			this.cameraTransform.position = Vector3.Lerp(this.startPosition, this.ActiveFactory.transform.position, easedProgress);
 			if (this.moveTimer >= this.moveAnimTime) {
 				this.moveTimer = 0f;
 				this.isMoving = false;

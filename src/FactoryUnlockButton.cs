@@ -47,11 +47,11 @@ public class FactoryUnlockButton : RGMonoBehaviour {
 		int currentLevel = MonoSingleton<LevelManager>.Instance.CurrentLevel;
 		int requiredLevel = this.factory.RequiredLevel;
 		double unlockPrice = this.factory.UnlockPrice;
-		bool flag = currentLevel >= requiredLevel;
-		bool flag2 = currentCurrency >= unlockPrice;
-		if (this.isFirstCheck || (flag != this.previousLevelReq || flag2 != this.previousPriceReq)) {
+		bool levelReq = currentLevel >= requiredLevel;
+		bool priceReq = currentCurrency >= unlockPrice;
+		if (this.isFirstCheck || (levelReq != this.previousLevelReq || priceReq != this.previousPriceReq)) {
 			this.isFirstCheck = false;
-			if (!flag) {
+			if (!levelReq) {
 				this.unlockButton.gameObject.SetActive(false);
 				this.reachLevelText.gameObject.SetActive(true);
 				string nextFloorMachineName = "Machine";
@@ -75,7 +75,7 @@ public class FactoryUnlockButton : RGMonoBehaviour {
 
 			// The button is visible once the level requirement is met but clickable only when the
 			// price can also be paid.
-			this.unlockButton.interactable = (flag && flag2);
+			this.unlockButton.interactable = (levelReq && priceReq);
 		}
 	}
 

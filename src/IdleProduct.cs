@@ -18,7 +18,7 @@ public class IdleProduct : PoolableObject
 
     private IdleProductDetails idleProductDetails;
 
-    private GameObject otherObject;
+    private GameObject crushingArea;
     float destY;
 
     ProductShadow shadow;
@@ -101,7 +101,7 @@ public class IdleProduct : PoolableObject
         {
             // The height tracks the gap between the press and the line, capped at 1. For example,
             // a press 0.4 above LinePos gives a y scale of 0.4.
-            yScale = Mathf.Min(1, otherObject.transform.position.y - LinePos);
+            yScale = Mathf.Min(1, crushingArea.transform.position.y - LinePos);
 
             // If the press has risen above the squashed height, the product counts as crushed
             // instead of growing back.
@@ -155,7 +155,7 @@ public class IdleProduct : PoolableObject
             }
 
             CanMove = false;
-            otherObject = collision.gameObject;
+            crushingArea = collision.gameObject;
             lastPressedMachine = machineMoving;
             // Each stuck product adds its MinusFactor to the machine; OnCollision subtracts it, so
             // the two must stay paired.

@@ -139,9 +139,9 @@ public class LevelBar : RGMonoBehaviour
         iTween.ValueTo(gameObject, iTween.Hash("name", "HandleLevelBarFill", "from", initialValue, "to", targetValue, "onupdate", "OnLevelBarUpdate", "oncomplete", "OnLevelBarComplete", "oncompleteparams", targetValue, "time", time, "easetype", iTween.EaseType.easeOutSine));
     }
 
-    private void OnLevelBarUpdate(float targetValue)
+    private void OnLevelBarUpdate(float value)
     {
-        levelBarFill.fillAmount = targetValue;
+        levelBarFill.fillAmount = value;
     }
 
     private void OnLevelBarComplete(float target)

@@ -75,7 +75,7 @@ public class MachineUpgradeMarket : RGMonoBehaviour
         }
     }
 
-    private void OnCurrencyUpdate(double arg0)
+    private void OnCurrencyUpdate(double currency)
     {
         UpdateUI();
     }

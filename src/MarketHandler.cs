@@ -151,7 +151,7 @@ public class MarketHandler : RGMonoBehaviour
         }
     }
 
-    private void OnCurrencyUpdate(double arg0)
+    private void OnCurrencyUpdate(double currency)
     {
         UpdateUI();
     }

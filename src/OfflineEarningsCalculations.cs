@@ -123,10 +123,10 @@ public class OfflineEarningsCalculations : RGMonoBehaviour {
 
         double rps = 0; 
 
-        IdleMachineDetails FirstMachineSpeed = null;
-        IdleMachineDetails SecondMachineSpeed = null;
-        IdleMachineDetails ThirdMachineSpeed = null;
-        IdleMachineDetails ForthMachineSpeed = null;
+        IdleMachineDetails sizeUpgrade = null;
+        IdleMachineDetails speedUpgrade = null;
+        IdleMachineDetails lineSpeedUpgrade = null;
+        IdleMachineDetails productionUpgrade = null;
 
         for (int j = 0; j < MonoSingleton<FactoryManager>.Instance.NumberOfFloors; j++) {
 
@@ -145,16 +145,16 @@ public class OfflineEarningsCalculations : RGMonoBehaviour {
             }
 
             // Machine multipliers
-            FirstMachineSpeed = MonoSingleton<MarketManager>.Instance.GetMachineUpgradeWithType(MachineUpgradeTypes.MachineSize, j);
-            SecondMachineSpeed = MonoSingleton<MarketManager>.Instance.GetMachineUpgradeWithType(MachineUpgradeTypes.MachineSpeed, j);
-            ThirdMachineSpeed = MonoSingleton<MarketManager>.Instance.GetMachineUpgradeWithType(MachineUpgradeTypes.LineSpeed, j);
-            ForthMachineSpeed = MonoSingleton<MarketManager>.Instance.GetMachineUpgradeWithType(MachineUpgradeTypes.Production, j);
+            sizeUpgrade = MonoSingleton<MarketManager>.Instance.GetMachineUpgradeWithType(MachineUpgradeTypes.MachineSize, j);
+            speedUpgrade = MonoSingleton<MarketManager>.Instance.GetMachineUpgradeWithType(MachineUpgradeTypes.MachineSpeed, j);
+            lineSpeedUpgrade = MonoSingleton<MarketManager>.Instance.GetMachineUpgradeWithType(MachineUpgradeTypes.LineSpeed, j);
+            productionUpgrade = MonoSingleton<MarketManager>.Instance.GetMachineUpgradeWithType(MachineUpgradeTypes.Production, j);
 
             // Each MachineSize level adds 10%, so level 5 gives 1.5.
-            float first_multiplier = 1f + FirstMachineSpeed.CurrentLevel * 0.1f;
+            float first_multiplier = 1f + sizeUpgrade.CurrentLevel * 0.1f;
             // Only the lowest of the speed, line speed and production levels counts, at 23% per
             // level. Levels 4, 2, 7 give 1 + 2 × 0.23 = 1.46.
-            float last_multiplier = 1f + Mathf.Min(SecondMachineSpeed.CurrentLevel, ThirdMachineSpeed.CurrentLevel, ForthMachineSpeed.CurrentLevel) * 0.23f;
+            float last_multiplier = 1f + Mathf.Min(speedUpgrade.CurrentLevel, lineSpeedUpgrade.CurrentLevel, productionUpgrade.CurrentLevel) * 0.23f;
 
             rps += products_avg_power * first_multiplier * last_multiplier;
 

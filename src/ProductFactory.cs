@@ -106,12 +106,12 @@ public class ProductFactory : RGMonoBehaviour
     {
     }
 
-    private float CalculateRandomPosOnProductLineInterval(ProductLineIntervalBoundaries some)
+    private float CalculateRandomPosOnProductLineInterval(ProductLineIntervalBoundaries interval)
     {
         // Scales to hundredths before picking the random value. For example, min 1 and max 2 give
         // a value in [1, 2).
-        var tempMin = some.min * 100;
-        var tempMax = some.max * 100;
+        var tempMin = interval.min * 100;
+        var tempMax = interval.max * 100;
         return UnityEngine.Random.Range(tempMin, tempMax) / 100f;
     }
 }

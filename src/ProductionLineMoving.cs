@@ -73,10 +73,10 @@ public class ProductionLineMoving : RGMonoBehaviour
         for (int i = 0; i < 3; i++)
         {
             //value between -0.5 / 0.5
-            var progress = Random.Range(-5f, 5f);
-            progress /= 10f;
+            var offset = Random.Range(-5f, 5f);
+            offset /= 10f;
             //calculated random position for each leave
-            var pos2 = positon + new Vector3(0 + progress, 0, 0);
+            var pos2 = positon + new Vector3(0 + offset, 0, 0);
 
             var splashObject = MonoSingleton<ObjectPooler>.Instance.GetPooledObject<SplashEffect>();
 
@@ -85,7 +85,7 @@ public class ProductionLineMoving : RGMonoBehaviour
             // The index is passed so each of the three splashes can be set up differently.
             splashObject.SetUp(spriteDetail.GetRandomColor(), i);
 
-            // save created BG in list
+            // save created splash in list
             SplashEffects.Add(splashObject);
 
             // add listener
@@ -101,7 +101,7 @@ public class ProductionLineMoving : RGMonoBehaviour
         crushObject.transform.position = position;
         crushObject.SetUp(crushImage);
 
-        // save created BG in list
+        // save created crush effect in list
         CrushedProducts.Add(crushObject);
 
         // add listener
@@ -113,21 +113,21 @@ public class ProductionLineMoving : RGMonoBehaviour
     /// </summary>
     void SplashObjectDeactivated(PoolableObject splashedObject)
     {
-        SplashEffect bg = splashedObject as SplashEffect;
+        SplashEffect splash = splashedObject as SplashEffect;
 
-        if (bg != null)
+        if (splash != null)
         {
-            SplashEffects.Remove(bg);
+            SplashEffects.Remove(splash);
         }
     }
 
     void CrushedObjectDeactivated(PoolableObject crushedObject)
     {
-        CrushedProduct bg = crushedObject as CrushedProduct;
+        CrushedProduct crushedProduct = crushedObject as CrushedProduct;
 
-        if (bg != null)
+        if (crushedProduct != null)
         {
-            CrushedProducts.Remove(bg);
+            CrushedProducts.Remove(crushedProduct);
         }
     }
 }
