@@ -88,10 +88,8 @@ public class ABManager : MonoSingleton<ABManager>
 
     public List<FactoryProducts> GetProductList()
     {
-        ProductABSetup productABSetup = null;
-
         // Returns null when no asset matches the active key, so callers must handle it.
-        productABSetup = productSetups.FirstOrDefault(o => o.VersionKey == ProductKey);
+        var productABSetup = productSetups.FirstOrDefault(o => o.VersionKey == ProductKey);
 
         if (productABSetup != null)
             return productABSetup.ProductsForFactory;

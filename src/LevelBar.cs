@@ -122,7 +122,7 @@ public class LevelBar : RGMonoBehaviour
         // Guards against dividing by zero.
         if (currentDestinationPoint <= 0) return;
 
-        maskValue = Mathf.Lerp(0, 1, (float)(CurrentPoint * 1.0 / currentDestinationPoint));
+        maskValue = Mathf.Lerp(0, 1, (float)(CurrentPoint / currentDestinationPoint));
 
         if (!IsEmptyingBar)
             HandleLevelBarFill(levelBarFill.fillAmount, maskValue);

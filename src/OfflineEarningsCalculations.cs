@@ -70,8 +70,6 @@ public class OfflineEarningsCalculations : RGMonoBehaviour {
     }
 
     private double OfflineEarningsCalculationModify(double value) {
-
-        var returnDeltaTimeValue = offlineEarnings.Timestamp;
         offlineEarnings.SetTimestamp();
         value = OfflineEarningsCalculationModifyFormula(value);
         return value;
@@ -134,7 +132,6 @@ public class OfflineEarningsCalculations : RGMonoBehaviour {
 
             int count = 0;
             foreach (var item in MonoSingleton<MarketManager>.Instance.GetActiveProductsForFloor(j)) {
-                var ps = item.Setup;
                 products_avg_power += item.GetCurrentPower();
                 count++;
             }

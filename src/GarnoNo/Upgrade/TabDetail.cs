@@ -42,7 +42,6 @@ namespace GarnoNo.Upgrade
             // 3 shows 30.
             typeDescText.text = string.Format(upgradeDetails.Setup.Description, upgradeDetails.CurrentLevel * 10);
 
-            var price = upgradeDetails.GetCurrentPrice();
             // Completed upgrades show a dash instead of a price.
             feeText.text = string.Format("{0}", upgradeDetails.IsCompleted() ? "-" : RubyExtensionMethods.AbbrivateNum( upgradeDetails.GetCurrentPrice()));
 
