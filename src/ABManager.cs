@@ -62,7 +62,7 @@ public class ABManager : MonoSingleton<ABManager>
         get
         {
             // Seconds between interstitials when remote settings are unavailable.
-            var interval = 100;
+            var interval = Constants.FirebaseKeys.ADS_DEFAULT;
             if (MonoSingleton<FirebaseManager>.Instance != null)
             {
                 if (MonoSingleton<FirebaseManager>.Instance.isFetchComplete)

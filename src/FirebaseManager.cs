@@ -24,10 +24,10 @@ public class FirebaseManager : GarnoNo.MonoSingleton<FirebaseManager>
     {
         var defaults = new Dictionary<string, object>()
         {
-            { "ads_interval", 100 },
-            { "group_id", 61},
-            { "offline_earnings_multiplier", 1d},
-            {"offline_earnings_max_seconds", 1200 },
+            { "ads_interval", Constants.FirebaseKeys.ADS_DEFAULT },
+            { "group_id", Constants.FirebaseKeys.GROUP_DEFAULT},
+            { "offline_earnings_multiplier", Constants.FirebaseKeys.OFFLINE_EARNINGS_MULTIPLIER_DEFAULT},
+            {"offline_earnings_max_seconds", Constants.FirebaseKeys.OFFLINE_EARNINGS_MAX_SECONDS_DEFAULT },
 
         };
 
